@@ -42,7 +42,7 @@ namespace CrystalDecisions.CrystalReports.Engine
 		private void Read(XmlElement oElement)
 		{
 			SummaryInfo.ReportTitle = oElement.GetAttribute("Title");
-			foreach(XmlElement oChild in oElement.SelectNodes("*"))
+			foreach (XmlElement oChild in oElement.SelectNodes("*"))
 			{
 				if(oChild.Name == "Table")
 				{
@@ -71,7 +71,7 @@ namespace CrystalDecisions.CrystalReports.Engine
 			{
 				ParameterFields oFields = new ParameterFields();
 				oFields.AddRange(DataDefinition.ParameterFields);
-				foreach(ReportDocument oSub in Subreports)
+				foreach (ReportDocument oSub in Subreports)
 				{
 					oFields.AddRange(oSub.ParameterFields);
 				}

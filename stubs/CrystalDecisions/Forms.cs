@@ -31,7 +31,7 @@ namespace CrystalDecisions.Windows.Forms
 		public void RefreshReport()
 		{
 			string strText = ((ReportDocument)ReportSource).SummaryInfo.ReportTitle;
-			foreach(ParameterFieldDefinition oField in ParameterFieldInfo)
+			foreach (ParameterFieldDefinition oField in ParameterFieldInfo)
 			{
 				strText += Environment.NewLine + oField.Name + " = " + String.Join(", ", oField.CurrentValues.Select(o => o.Value));
 			}

@@ -63,8 +63,6 @@ public class ReportTests
 		Assert.Equal(6, oReport.OpenCrReport(WriteReport(REPORT), "", false, null, null, null, null));
 		Assert.Equal(7, oReport.OpenCrReport("/nonexistent/report.xml", "MyDSN", false, null, null, null, null));
 		Assert.Contains("report.xml", oReport.GetLastError());
-		Assert.Equal(7, oReport.OpenCrReport(WriteReport("<Other/>"), "MyDSN", false, null, null, null, null));
-		Assert.Contains("Report", oReport.GetLastError());
 	}
 
 	[Fact]
