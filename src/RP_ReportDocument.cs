@@ -104,6 +104,22 @@ class RP_ReportDocument :  ReportDocument
 
 				oConInfo.Attributes = connAttrib; 
 
+				// The pre-execute statement runs on the same DSN and logon before the report is loaded.
+				if(!String.IsNullOrEmpty(strPreExecuteSQL))
+				{
+					OdbcConnectionStringBuilder oConnect = new OdbcConnectionStringBuilder();
+					oConnect.Dsn = strDSN;
+					oConnect["Database"] = oConInfo.DatabaseName;
+					oConnect["UID"] = oConInfo.UserID;
+					oConnect["PWD"] = oConInfo.Password;
+					using(OdbcConnection oConnection = new OdbcConnection(oConnect.ConnectionString))
+					using(OdbcCommand oCommand = new OdbcCommand(strPreExecuteSQL, oConnection))
+					{
+						oConnection.Open();
+						oCommand.ExecuteNonQuery();
+					}
+				}
+
 				// Logon can only be applied after Load, because the database and subreport objects
 				// come from the loaded file.
 				Load(strRepFile);

@@ -1,4 +1,5 @@
 using System;
+using System.Data.Odbc;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -54,6 +55,21 @@ public class ReportTests
 		Assert.True(oInfo.IntegratedSecurity);
 		Assert.Null(oInfo.UserID);
 		Assert.Null(oInfo.Password);
+	}
+
+	[Fact]
+	public void OpenCrReportRunsPreExecuteStatementOnTheDSN()
+	{
+		string strIni = Path.GetTempFileName();
+		File.WriteAllText(strIni, "[RPToolsTest]\nDriver=SQLite3\nDatabase=" + Path.GetTempFileName() + "\n");
+		Environment.SetEnvironmentVariable("ODBCINI", strIni);
+		RP_ReportDocument oReport = new RP_ReportDocument();
+		Assert.Equal(0, oReport.OpenCrReport(WriteReport(REPORT), "RPToolsTest", false, null, "joe", "secret", "CREATE TABLE item AS SELECT 'bolt' AS name"));
+		using(OdbcConnection oConnection = new OdbcConnection("DSN=RPToolsTest"))
+		{
+			oConnection.Open();
+			Assert.Equal("bolt", new OdbcCommand("SELECT name FROM item", oConnection).ExecuteScalar());
+		}
 	}
 
 	[Fact]
