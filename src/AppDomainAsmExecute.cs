@@ -17,11 +17,11 @@ class AppDomainAsmExecute : MarshalByRefObject
 	//Formalni casti definice rozhrani
 	public void FreeObjects()
 	{
-		// Closing the connection only after releasing the pool drops pooled ODBC handles too.
+		// Releasing the pool only after the connection is closed drops pooled ODBC handles too.
 		if(null != m_connectSQL)
 		{
-			OdbcConnection.ReleaseObjectPool();
 			m_connectSQL.Close();
+			OdbcConnection.ReleaseObjectPool();
 		}
 		m_connectSQL = null;
 		m_pObject = null;
@@ -46,8 +46,10 @@ class AppDomainAsmExecute : MarshalByRefObject
 			m_connectSQL.Open();
 			if(!String.IsNullOrEmpty(strPreExecuteSQL))
 			{
-				OdbcCommand OdbcCommand = new OdbcCommand(strPreExecuteSQL, m_connectSQL);
-				OdbcCommand.ExecuteNonQuery();
+				using(OdbcCommand OdbcCommand = new OdbcCommand(strPreExecuteSQL, m_connectSQL))
+				{
+					OdbcCommand.ExecuteNonQuery();
+				}
 			}
 		}
 		//zavedeni managed assembly

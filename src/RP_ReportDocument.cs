@@ -189,6 +189,8 @@ class RP_ReportDocument :  ReportDocument
 			frmReport.m_CReportViewer.ParameterFieldInfo = ParameterFields;
 			// Modal, so this call blocks until the viewer window is closed.
 			frmReport.ShowDialog();				
+			// A closed modal form is only hidden, so it is disposed here with its viewer.
+			frmReport.Dispose();
 		}
 		catch (CrystalDecisions.Shared.CrystalReportsException Exc)
 		{
