@@ -46,9 +46,9 @@ class AppDomainAsmExecute : MarshalByRefObject
 			m_connectSQL.Open();
 			if(!String.IsNullOrEmpty(strPreExecuteSQL))
 			{
-				using(OdbcCommand OdbcCommand = new OdbcCommand(strPreExecuteSQL, m_connectSQL))
+				using(OdbcCommand oCommand = new OdbcCommand(strPreExecuteSQL, m_connectSQL))
 				{
-					OdbcCommand.ExecuteNonQuery();
+					oCommand.ExecuteNonQuery();
 				}
 			}
 		}
