@@ -29,7 +29,7 @@ class AppDomainAsmExecute : MarshalByRefObject
 	//metoda pro zjisteni zdali je zavedeno rozhrani do managed side
 	public bool IsObject()
 	{
-		return m_pObject != null ? true : false;	
+		return m_pObject != null;	
 	}
 	//metoda vytvori obsah objektu vlastni tridy
 	public bool LoadAsm(string  strAssembly,
@@ -60,7 +60,7 @@ class AppDomainAsmExecute : MarshalByRefObject
 		//vytvoreni instance danou tridou
 		m_pObject = asmObject.CreateInstance(strType);
 
-		return m_pObject != null ? true : false;
+		return m_pObject != null;
 	}
 
 	public int CallMethod(string strMethod, string strParams, ref string strReturn)

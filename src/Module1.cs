@@ -1,4 +1,3 @@
-using System;
 using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;
 

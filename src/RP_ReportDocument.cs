@@ -332,8 +332,7 @@ class RP_ReportDocument :  ReportDocument
 		else if( parDef.ParameterValueKind == ParameterValueKind.BooleanParameter)
 		{
 			// Any nonzero value becomes true, so 2 and -1 both give true.
-			bool bTemp = nValue != 0 ? true:false;
-			paramDisc.Value = bTemp;
+			paramDisc.Value = nValue != 0;
 		}
 		paramDisc.IsRange = false;
 		parValues.Add(paramDisc);
